@@ -413,7 +413,7 @@ namespace Milavik.DiagnostiqueView
                 if (hti.RowIndex > -1)
                 {
                     this.DGV_Operation.Rows[hti.RowIndex].Selected = true;
-                    MNU_Operation.Show(this, e.Location);
+                    MNU_Operation.Show(DGV_Operation, e.Location);
                 }
             }
         }
