@@ -21,6 +21,7 @@ namespace Milavik.DiagnostiqueView
             OperationsListView _vue = new OperationsListView();
             _vue.Dock = DockStyle.Fill;
             _vue.ActiveMenu = true;
+            _vue.FontButtons = new Font(_vue.FontButtons, FontStyle.Bold);
             _form.Controls.Add(_vue);
 
             _vue.Init(_wrapper);
