@@ -322,6 +322,8 @@ namespace Milavik.DiagnostiqueView
                         DGV_Operation.Rows.Add(_row);
                     }
                 }
+                else if (this._CurrentObject != diag)
+                    DGV_Operation.Rows.Clear();
             }
             else
                 DGV_Operation.Rows.Clear();
@@ -392,13 +394,17 @@ namespace Milavik.DiagnostiqueView
                     ExecutionDC _exec = _Wrapper.OpDC_LastExecution(_CurrentObject.Nom, _op.Id);
                     if (_exec != null)
                     {
-                        DetailExecutionForm _frmDetail = new DetailExecutionForm(_Wrapper, _exec);
-                        _frmDetail.ShowDialog();
+                        using (DetailExecutionForm _frmDetail = new DetailExecutionForm(_Wrapper, _exec))
+                        {
+                            _frmDetail.ShowDialog();
+                        }
                     }
                     break;
                 case "MNI_Historique":
-                    HistoriqueOperationForm frmHisto = new HistoriqueOperationForm(_Wrapper, _CurrentObject, _op);
-                    frmHisto.ShowDialog();
+                    using (HistoriqueOperationForm frmHisto = new HistoriqueOperationForm(_Wrapper, _CurrentObject, _op))
+                    {
+                        frmHisto.ShowDialog();
+                    }
                     break;
             }
         }

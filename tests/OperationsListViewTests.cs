@@ -138,6 +138,9 @@ namespace Milavik.DiagnostiqueView
             Ecrire(Ligne("op3", "READWRITE", "OK"), "Autre;op9;REMOVE;2026-12-01 08:00:00;OK;m");
             _Vue.FillList(new DiagDC("Autre"));
             Assert.Equal(new[] { "op9" }, Visibles());
+
+            _Vue.FillList(new DiagDC("Vide"));
+            Assert.Empty(Visibles());
         }
 
         [Fact]
@@ -208,6 +211,8 @@ namespace Milavik.DiagnostiqueView
 
             ClicDroitLigne(1);
             Assert.Same(_Grille.Rows[1], _Vue.SelectedRows[0]);
+            Rectangle _rect = _Grille.GetRowDisplayRectangle(1, false);
+            Assert.Equal(_Grille.PointToScreen(new Point(_rect.X + 5, _rect.Y + 5)), Menu().Location);
             Form _form = Choisir<HistoriqueOperationForm>("MNI_Historique", f =>
             {
                 DataGridView _executions = (DataGridView)f.Controls["DGV_Execution"];
@@ -215,7 +220,7 @@ namespace Milavik.DiagnostiqueView
                 _couleur = _executions.Rows[0].DefaultCellStyle.ForeColor;
             });
 
-            Assert.NotNull(_form);
+            Assert.True(_form.IsDisposed);
             Assert.Equal(new[] { "a", "b" }, _messages);
             Assert.Equal(OperationsListView.getColor(TypeOperation.REMOVE), _couleur);
         }
@@ -229,11 +234,11 @@ namespace Milavik.DiagnostiqueView
             string _date = null;
 
             ClicDroitLigne(0);
-            Assert.NotNull(Choisir<DetailExecutionForm>("MNI_Detail", f =>
+            Assert.True(Choisir<DetailExecutionForm>("MNI_Detail", f =>
             {
                 _message = f.Controls["TXT_Message"].Text;
                 _date = f.Controls["LBL_Date"].Text;
-            }));
+            }).IsDisposed);
             Assert.Equal("dernier; en entier", _message);
             Assert.Contains("2026-12-02 09:30:00", _date);
 
