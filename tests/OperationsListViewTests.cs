@@ -71,10 +71,12 @@ namespace Milavik.DiagnostiqueView
                 .Invoke(_Grille, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
         }
 
-        private void ClicDroitLigne(int index)
+        private Point ClicDroitLigne(int index)
         {
             Rectangle _rect = _Grille.GetRowDisplayRectangle(index, false);
-            ClicDroit(_rect.X + 5, _rect.Y + 5);
+            Point _clic = new Point(_rect.X + 5, _rect.Y + 5);
+            ClicDroit(_clic.X, _clic.Y);
+            return _clic;
         }
 
         /// <summary>
@@ -209,10 +211,9 @@ namespace Milavik.DiagnostiqueView
             string[] _messages = null;
             Color _couleur = Color.Empty;
 
-            ClicDroitLigne(1);
+            Point _clic = ClicDroitLigne(1);
             Assert.Same(_Grille.Rows[1], _Vue.SelectedRows[0]);
-            Rectangle _rect = _Grille.GetRowDisplayRectangle(1, false);
-            Assert.Equal(_Grille.PointToScreen(new Point(_rect.X + 5, _rect.Y + 5)), Menu().Location);
+            Assert.Equal(_Grille.PointToScreen(_clic), Menu().Location);
             Form _form = Choisir<HistoriqueOperationForm>("MNI_Historique", f =>
             {
                 DataGridView _executions = (DataGridView)f.Controls["DGV_Execution"];
