@@ -19,7 +19,7 @@ namespace Milavik.DiagnostiqueView
         private ToolStripMenuItem MNI_Historique;
         private ToolStripMenuItem MNI_Detail;
         private DataGridViewTextBoxColumn ColType;
-        private DataGridViewTextBoxColumn ColOpoeration;
+        private DataGridViewTextBoxColumn ColOperation;
 
         private TypeOperation _filtre = TypeOperation.TOUS;
         private WrapperDC _Wrapper;
@@ -93,7 +93,7 @@ namespace Milavik.DiagnostiqueView
             this.MNI_Historique = new ToolStripMenuItem();
             this.MNI_Detail = new ToolStripMenuItem();
             this.ColType = new DataGridViewTextBoxColumn();
-            this.ColOpoeration = new DataGridViewTextBoxColumn();
+            this.ColOperation = new DataGridViewTextBoxColumn();
             this.TSP_Filtre.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.DGV_Operation)).BeginInit();
             this.MNU_Operation.SuspendLayout();
@@ -180,7 +180,7 @@ namespace Milavik.DiagnostiqueView
             this.DGV_Operation.ColumnHeadersVisible = false;
             this.DGV_Operation.Columns.AddRange(new DataGridViewColumn[] {
             this.ColType,
-            this.ColOpoeration});
+            this.ColOperation});
             this.DGV_Operation.Location = new Point(0, 19);
             this.DGV_Operation.MultiSelect = false;
             this.DGV_Operation.Name = "DGV_Operation";
@@ -220,12 +220,12 @@ namespace Milavik.DiagnostiqueView
             this.ColType.ReadOnly = true;
             this.ColType.Width = 5;
             // 
-            // ColOpoeration
+            // ColOperation
             // 
-            this.ColOpoeration.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            this.ColOpoeration.HeaderText = "Column1";
-            this.ColOpoeration.Name = "ColOpoeration";
-            this.ColOpoeration.ReadOnly = true;
+            this.ColOperation.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            this.ColOperation.HeaderText = "Column1";
+            this.ColOperation.Name = "ColOperation";
+            this.ColOperation.ReadOnly = true;
             // 
             // OperationsListView
             // 
