@@ -189,7 +189,7 @@ namespace Milavik.DiagnostiqueView
             this.DGV_Operation.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             this.DGV_Operation.Size = new Size(386, 308);
             this.DGV_Operation.TabIndex = 1;
-            this.DGV_Operation.MouseClick += new MouseEventHandler(this.OperationsListView_MouseClick);
+            this.DGV_Operation.MouseClick += new MouseEventHandler(this.DGV_Operation_MouseClick);
             // 
             // MNU_Operation
             // 
@@ -409,7 +409,7 @@ namespace Milavik.DiagnostiqueView
             }
         }
 
-        private void OperationsListView_MouseClick(object sender, MouseEventArgs e)
+        private void DGV_Operation_MouseClick(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right && _ActiveMenu)
             {
